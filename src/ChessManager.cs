@@ -653,8 +653,8 @@ public class ChessManager : MonoBehaviour
                                 // Dummies.
                                 thinkingTime /= Game.ClockMaxMoves;
 
-                                // Depth is stockFishLevel + 1. stockFishLevel starts at 0 and
-                                // nothing shown changes it, so depth 1 unless it is set elsewhere.
+                                // Depth is stockFishLevel + 1, which SetStockFishLevel sets from
+                                // the level: the level itself, about half of it with Dummies.
                                 position = "movetime " + Math.Round(thinkingTime) + " depth " + (stockFishLevel + 1);
 
                                 Debug.Log(position);
@@ -924,6 +924,10 @@ public class ChessManager : MonoBehaviour
 
     public void SetStockFishLevel()
     {
+        // Search depth (stockFishLevel + 1) is the level, or half of it rounded up for the dummy
+        // engines, which also keep four lines (MultiPV) instead of one.
+        stockFishLevel = Math.Max(0, (Dummies ? Math.Ceiling(Game.DifficultyLevel / 2m) : Game.DifficultyLevel) - 1);
+        stockFishMultiPV = Dummies ? 4 : 1;
     }
 
     /// <summary>
@@ -990,7 +994,7 @@ public class ChessManager : MonoBehaviour
             {
                 Square currentSquare = Board.GetSquare(col, row);
 
-                string object_name = "Square_" + currentSquare.Name;
+                string object_name = currentSquare.Name;
                 aSquare = GameObject.Find(object_name);
 
                 aSquare.GetComponent<SquareBehaviourScript>().Square = currentSquare;

@@ -5,8 +5,8 @@ using GoogleMobileAds.Api;
 using UnityEngine;
 
 using ChessEngine.Model;
-using ChessEngine.Model.Piece;
-using ChessEngine.Model.Player;
+using static ChessEngine.Model.Piece;
+using static ChessEngine.Model.Player;
 
 public class GameManager : MonoBehaviour
 { 

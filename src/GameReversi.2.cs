@@ -105,8 +105,8 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener {
 		}
 		
 		print ("on est dans l'autosave");
-		// A do-while runs the body once even when listemoves is empty. If the side to move cannot
-		// move, k does not advance, so the loop can only end once a move is possible.
+		// A do-while runs the body once even when listemoves is empty. A pass is not stored, so
+		// when the side to move cannot move the turn goes to the other side, as in the live game.
 		do {
 			State nColor = Extension.Not (ReversiGame.turn);
 			CountBlack = ReversiGame.board.countBlack;
@@ -147,6 +147,11 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener {
 					moveHistory.movesHistory = moveHistory.movesHistory + " W: " + Board.PositionString (pos.position) + " \n";
 				}
 				change_mat ();
+				ReversiGame.turn = nColor;
+				ReversiGame.phase++;
+				Engine.movablePositions = ReversiGame.board.MovablePositions (ReversiGame.turn);
+				indexmov++;
+			} else {
 				ReversiGame.turn = nColor;
 				ReversiGame.phase++;
 				Engine.movablePositions = ReversiGame.board.MovablePositions (ReversiGame.turn);

@@ -136,6 +136,7 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
       	Screen.sleepTimeout = SleepTimeout.NeverSleep;
       	ReversiGame=new Engine();
       	playerHuman = new HumanPlayer();
+      	playerHumanW = new HumanPlayer();
       	// Sizes fix the maximum game length tracked. There are 5000 ply snapshots and 500 move
       	// pairs in HumanValues.
       	movablePossBackup = new LinkedPosition[5000][];

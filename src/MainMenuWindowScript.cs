@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Xml.Linq;
-using ChessEngine.Model.Player;
+using static ChessEngine.Model.Player;
 
 /// <summary>
 /// Main menu whose first two entries are relabelled every frame from who plays each side.

@@ -333,3 +333,65 @@ public class GameResultWindowScript : MenuWindowScript {
 		}
 	}
 }
+
+public class SelectLevelWindowScript : MenuWindowScript {
+	private GUIStyle myButtonStyle;
+
+	protected override void Start() {
+		base.Start();
+		speed = 40f;
+		currentSize = size;
+		// Starts above the screen like the main menu; ShowSelectLevel drops it to the centre.
+		position = new Vector2((aspect.x - size.x) * 0.5f, -size.y);
+		currentPosition = position;
+		myButtonStyle = new GUIStyle(skin.button);
+		myButtonStyle.fontSize = 18;
+	}
+
+	protected override void Update () {
+		base.Update();
+	}
+
+	protected override void WindowFunction(int windowID) {
+		GUI.Box(new Rect(10.0f, 22.0f, size.x - 20.0f, size.y - 87.0f), string.Empty);
+
+		// One button for each level of the engine; choosing one closes the menus and starts it.
+		for (int level = 1; level <= GeneralReversi.Engine.levels; level++) {
+			if (GUI.Button(new Rect((size.x - 200.0f) * 0.5f, 30.0f + (level - 1) * 55.0f, 200.0f, 50.0f), "Level " + level, myButtonStyle)) {
+				Manager.ShowSelectLevel();
+				Manager.ShowMainMenu();
+				Manager.StartNewLevel(level);
+				Audio.Play();
+			}
+		}
+
+		GUI.Box(new Rect(size.x - 110.0f, size.y - 60.0f, 100.0f, 50.0f), string.Empty);
+		if (GUI.Button(new Rect(size.x - 110.0f, size.y - 60.0f, 100.0f, 50.0f), "< Back", myButtonStyle)) {
+			Manager.ShowSelectLevel();
+			Audio.Play();
+		}
+
+		GUI.Box(new Rect(size.x - 33.0f, 3.0f, 30.0f, 20.0f), string.Empty);
+		if (GUI.Button(new Rect(size.x - 33.0f, 3.0f, 30.0f, 20.0f), ". X ..")) {
+			Manager.ShowSelectLevel();
+			Manager.ShowMainMenu();
+			Audio.Play();
+		}
+	}
+}
+
+public class OpponentsWindow : MenuWindowScript {
+	public string Title {
+		set {
+			caption = value;
+		}
+	}
+
+	protected override void Start() {
+		base.Start();
+		currentSize = size;
+		// Starts above the screen; ShowOpponents slides it down by its own height.
+		position = new Vector2((aspect.x - size.x) * 0.5f, -size.y);
+		currentPosition = position;
+	}
+}

@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 using ChessEngine.Model;
-using ChessEngine.Model.Piece;
-using ChessEngine.Model.Player;
+using static ChessEngine.Model.Piece;
+using static ChessEngine.Model.Player;
 
 public class PieceBehaviourScript : MonoBehaviour
 {

@@ -1,11 +1,6 @@
 using UnityEngine;
 
-using Usi = UsiBaseReversi;
-using Bit = BitBoard;
-using Pos = Position;
 
-using Sq = ForSqBoard;
-using Bg = BitboardBoard;
 
 namespace GeneralReversi{
 	public class AlphaBetaInformation{

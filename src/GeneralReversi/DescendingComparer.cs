@@ -1,13 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Usi = UsiBaseReversi;
-using Bit = BitBoard;
-using Pos = Position;
 
 
-using Sq = ForSqBoard;
-using Bg = BitboardBoard;
 
 namespace GeneralReversi{
 	public class DescendingComparer : IComparer<int> {
