@@ -495,6 +495,7 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
                 {
                     menuManager.SetLobbyMessage("Something goes wrong.\nYou may have an Internet connexion.");
                     menuManager.OnMatchmaking(false);
+                    networkgame = false;
                 }
             }
             else
