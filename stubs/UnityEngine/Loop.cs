@@ -21,7 +21,6 @@ namespace UnityEngine.StandIn
 		public static bool QuitRequested { get; internal set; }
 		/// <summary>Whether the last frame's OnGUI pressed the control asked for by Press.</summary>
 		public static bool Pressed { get; private set; }
-		public static int FrameCount => Scene.frame;
 
 		public static void Reset()
 		{
@@ -69,13 +68,6 @@ namespace UnityEngine.StandIn
 			Input.Clear();
 		}
 		static bool Live(MonoBehaviour m) => !m.destroyed && m.enabled && m.go.activeInHierarchy;
-
-		/// <summary>Frames for that much game time (stops when the game quits).</summary>
-		public static void Run(float seconds)
-		{
-			int n = (int)Math.Ceiling(seconds / Step - 1e-3);
-			for (int i = 0; i < n && !QuitRequested; i++) Frame();
-		}
 
 		/// <summary>Next frame: mouse button 0 goes down and the camera's raycast hits target.</summary>
 		public static void Click(GameObject target) => click = target;
