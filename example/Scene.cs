@@ -1,6 +1,6 @@
-// The start's scene: builds, through the engine stand-in, the objects of shared/SCENE.md with the
-// inspector values that the scripts read. Art (meshes, materials, textures, sprites, sounds) is a
-// blank placeholder with a name.
+// The start's scene: builds, through the engine stand-in, the objects that the scripts look up by
+// name, with the inspector values that they read. Art (meshes, materials, textures, sprites,
+// sounds) is a blank placeholder with a name.
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -13,9 +13,10 @@ public static class Scene
         prefabs.SetActive(false);
 
         GameObject chess = new GameObject("Chess");
-        GameReversi reversi = chess.AddComponent<GameReversi>();
+        // The chess manager's scripts run first, so the reversi game has the last word at start.
         chess.AddComponent<GameManager>();
         ChessManager chessManager = chess.AddComponent<ChessManager>();
+        GameReversi reversi = chess.AddComponent<GameReversi>();
         reversi.Audio = chess.AddComponent<AudioSource>();
         reversi.MatNormal = Mat("Normal");
         reversi.MatRed = Mat("Red");
@@ -126,8 +127,9 @@ public static class Scene
         Window<OpponentsWindow>("Opponents", "Opponents", 300, 60);
         MoveHistoryWindowScript history = Window<MoveHistoryWindowScript>("MovesHistory", "Level", 200, 230);
         history.position = new Vector2(0, 200);
-        Counts("WhitePiecesCaptured", true, 200);
-        Counts("BlackPiecesCaptured", false, 620);
+        // The game keeps the first mover's (black discs') count in WhitePiecesCaptured.
+        Counts("WhitePiecesCaptured", false, 200);
+        Counts("BlackPiecesCaptured", true, 620);
 
         MenuManagerScript menuManager = menus.AddComponent<MenuManagerScript>();
         menus.AddComponent<AudioSource>();
@@ -170,6 +172,8 @@ public static class Scene
         behaviour.matSelected = Mat("Selected");
         behaviour.matCheck = Mat("Check");
         behaviour.matCapturable = Mat("Capturable");
+        behaviour.moveAudio = new AudioClip { name = "Move" };
+        behaviour.checkAudio = new AudioClip { name = "Check" };
         for (int i = 0; i < 8; i++)
         {
             ChessPiece(side + back[i], back[i].Substring(0, back[i].Length - 2), i, backRank, pieces);

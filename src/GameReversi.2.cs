@@ -147,16 +147,11 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener {
 					moveHistory.movesHistory = moveHistory.movesHistory + " W: " + Board.PositionString (pos.position) + " \n";
 				}
 				change_mat ();
-				ReversiGame.turn = nColor;
-				ReversiGame.phase++;
-				Engine.movablePositions = ReversiGame.board.MovablePositions (ReversiGame.turn);
-				indexmov++;
-			} else {
-				ReversiGame.turn = nColor;
-				ReversiGame.phase++;
-				Engine.movablePositions = ReversiGame.board.MovablePositions (ReversiGame.turn);
-				indexmov++;
 			}
+			ReversiGame.turn = nColor;
+			ReversiGame.phase++;
+			Engine.movablePositions = ReversiGame.board.MovablePositions (ReversiGame.turn);
+			indexmov++;
 		} while	(k<listemoves.Count);
 
 

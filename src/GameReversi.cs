@@ -209,23 +209,23 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
 		{
 			print ("on rentre ici");
 		    human = true;
-		    pWindowScriptB.isComputer = false;
+		    pWindowScriptW.isComputer = false;
 		    playerHuman = (HumanPlayer)ReversiGame.players[State.White];
 		}
 		else
 		{
-		   pWindowScriptB.isComputer = true;
+		   pWindowScriptW.isComputer = true;
 		}
 		if (ReversiGame.players[State.Black].GetType().ToString() == "GeneralReversi.HumanPlayer")
 		{
 			print ("on rentre ici");
 		    humanW = true;
-		    pWindowScriptW.isComputer = false;
+		    pWindowScriptB.isComputer = false;
 		    playerHumanW = (HumanPlayer)ReversiGame.players[State.Black];
 		}		
 		else
 		{
-		   pWindowScriptW.isComputer = true;
+		   pWindowScriptB.isComputer = true;
 		}
 
 		// 100 marks an unused HumanValues entry, since it lies outside the 0–7 board range.
@@ -438,6 +438,7 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
 			  // opponent cannot move either, or passes the turn.
 			  if  (Engine.movablePositions.Length == 0)
               {
+                        other = ReversiGame.turn.Not();
                         print("mec unmovable");
 				 		if (!ReversiGame.board.CanMove(other))
                         {
@@ -849,12 +850,12 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
 
 			Engine.movablePositions = movablePossBackup[indexmov];
 			
-            // The move text is cut by a fixed 24 characters, and cleared completely when it is
-            // that short or shorter.
-            if (moveHistory.movesHistory.Length <= 24)
+            // The move text is cut by one pair of moves, 16 characters, and cleared completely when
+            // it is that short or shorter.
+            if (moveHistory.movesHistory.Length <= 16)
             	moveHistory.movesHistory = string.Empty;
             else
-            	moveHistory.movesHistory = moveHistory.movesHistory.Remove(moveHistory.movesHistory.Length - 24);
+            	moveHistory.movesHistory = moveHistory.movesHistory.Remove(moveHistory.movesHistory.Length - 16);
 			
 			change_mat ();
 			onetime = true;

@@ -517,7 +517,7 @@ public class MenuManagerScript : MonoBehaviour {
 	 * This function is called every frame, if the script is enabled.
 	*/
 	private void Update(){
-	    // Escape quits at once with no dialog; ExitGame saves the options first.
+	    // Escape quits with no dialog; ExitGame saves the options first, the game saves itself.
 	    if (Input.GetKeyDown(KeyCode.Escape)) ExitGame(); 
 
 	    //Menubar
@@ -890,7 +890,6 @@ public void SwitchPlayerPosition()
 	    // Options are saved before quitting so the last changes persist.
 	    optionsWindow.SaveOptions(setupOptionsPath);
       gameReversi.exitpressed = true;
-      Application.Quit ();
 	}
 
 	/**

@@ -348,10 +348,6 @@ public class SelectLevelWindowScript : MenuWindowScript {
 		myButtonStyle.fontSize = 18;
 	}
 
-	protected override void Update () {
-		base.Update();
-	}
-
 	protected override void WindowFunction(int windowID) {
 		GUI.Box(new Rect(10.0f, 22.0f, size.x - 20.0f, size.y - 87.0f), string.Empty);
 

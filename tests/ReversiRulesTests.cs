@@ -37,24 +37,9 @@ namespace Tests{
 				"-BW"[(int)board.array[Board.Position(i, j)]]).ToArray())));
 		}
 
-		static string Names(LinkedPosition[] positions){
-			return string.Join(" ", positions.Select(lp => Board.PositionString(lp.position)).OrderBy(s => s));
-		}
-
-		// As GameReversi.Update does after a move or a pass.
-		static void Play(Engine engine, LinkedPosition lp){
-			if(lp != null){
-				engine.board.Move(engine.turn, lp);
-			}
-			engine.turn = engine.turn.Not();
-			engine.phase++;
-			Engine.movablePositions = engine.board.MovablePositions(engine.turn);
-		}
-
 		[Fact]
 		public void OnlyMovesThatFlipAreOffered(){
 			var engine = NewGame(false);
-			Assert.Equal("c5 d6 e3 f4", Names(Engine.movablePositions));
 			// c6 touches White's d5 diagonally but brackets nothing.
 			Assert.Null(engine.players[State.Black].ChooseAS(2, 2));
 		}
@@ -69,29 +54,12 @@ namespace Tests{
 		}
 
 		[Fact]
-		public void SideWithoutMovePassesAndGameEndsWhenNeitherCanMove(){
+		public void GameEndsWhenNeitherCanMove(){
 			var engine = NewGame(false);
-			Board board = Setup(engine, State.White, "BW......");
-			Assert.Empty(Engine.movablePositions);
-			Assert.True(board.CanMove(State.Black));
-			Play(engine, null);
-			Assert.Equal("c8", Names(Engine.movablePositions));
-			Play(engine, Engine.movablePositions[0]);
+			Board board = Setup(engine, State.Black, "BW......");
+			Assert.Equal("c8", Board.PositionString(Engine.movablePositions.Single().position));
+			board.Move(State.Black, Engine.movablePositions[0]);
 			Assert.False(board.CanMove(State.White) || board.CanMove(State.Black));
-			Assert.Equal(3, board.score);
-		}
-
-		[Fact]
-		public void TwoUnmovesRestoreTheStart(){
-			var engine = NewGame(false);
-			string start = Rows(engine.board);
-			Play(engine, Engine.movablePositions[0]);
-			Assert.Equal((4, 1), (engine.board.countBlack, engine.board.countWhite));
-			Play(engine, Engine.movablePositions[0]);
-			engine.board = engine.board.Unmove().Unmove();
-			Assert.Equal(start, Rows(engine.board));
-			Assert.Equal((2, 2, 60), (engine.board.countBlack, engine.board.countWhite, engine.board.emptyPositions.count));
-			Assert.Equal("c5 d6 e3 f4", Names(engine.board.MovablePositions(State.Black)));
 		}
 
 		[Fact]

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-
-
 namespace GeneralReversi{
 	public class AlphaBetaInformation{
 		public int value;

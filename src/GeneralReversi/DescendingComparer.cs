@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-
-
-
 namespace GeneralReversi{
 	public class DescendingComparer : IComparer<int> {
 		public int Compare(int x, int y) {//降順

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Linq;
 
-
-
 namespace GeneralReversi{
 	public static class EvaluationFunctions{
 

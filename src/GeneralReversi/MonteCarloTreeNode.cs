@@ -1,8 +1,5 @@
 using UnityEngine;
 
-
-
-
 namespace GeneralReversi{
 	public class MonteCarloTreeNode{
 		public LinkedPosition linkedPosition;

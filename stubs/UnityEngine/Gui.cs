@@ -72,9 +72,16 @@ namespace UnityEngine
 		static Win cur;
 		static string press;
 		static bool pressed;
+		static int skip;
 
 		internal static void Reset() { wins = new List<Win>(); last = new List<Win>(); cur = null; press = null; pressed = false; matrix = Matrix4x4.identity; skin = new GUISkin(); }
-		internal static void Begin(string p) { wins = new List<Win>(); cur = null; press = p; pressed = false; }
+		// "TEXT#N" presses the N-th control that shows TEXT.
+		internal static void Begin(string p)
+		{
+			wins = new List<Win>(); cur = null; press = p; pressed = false; skip = 0;
+			Match m = p == null ? null : Regex.Match(p, "^(.*)#([0-9]+)$");
+			if (m != null && m.Success) { press = m.Groups[1].Value; skip = int.Parse(m.Groups[2].Value) - 1; }
+		}
 		internal static bool End() { last = wins; press = null; return pressed; }
 
 		static float[] Map(float x, float y, float w, float h)
@@ -102,7 +109,7 @@ namespace UnityEngine
 			if (!string.IsNullOrEmpty(line)) w.lines.Add(line);
 			if (!pressable || press == null || pressed) return false;
 			foreach (string n in names)
-				if (Is(press, n) || w.caption != null && n != null && Is(press, w.caption + "/" + n)) return pressed = true;
+				if (Is(press, n) || w.caption != null && n != null && Is(press, w.caption + "/" + n)) return skip-- == 0 && (pressed = true);
 			return false;
 		}
 		static string Name(Texture t) => t is null ? null : t.name;

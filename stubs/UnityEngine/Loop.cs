@@ -74,7 +74,7 @@ namespace UnityEngine.StandIn
 		/// <summary>Next frame: GetKeyDown is true for this key ("Escape", "Tab", "r"...).</summary>
 		public static void Key(string key) => keys.Add(key.ToLowerInvariant());
 		/// <summary>Next frame: the first on-screen GUI button or toggle showing this text (or texture name, or
-		/// "CAPTION/TEXT") is pressed. Read Pressed after the frame.</summary>
+		/// "CAPTION/TEXT"; "TEXT#N" for the N-th) is pressed. Read Pressed after the frame.</summary>
 		public static void Press(string text) => press = text;
 		/// <summary>The touches seen in the next frame.</summary>
 		public static void Touch(params Touch[] t) => touches = t;
