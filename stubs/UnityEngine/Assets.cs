@@ -16,7 +16,6 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		byte[] data;
-		public Texture2D() { }
 		public Texture2D(int width, int height) { }
 		static readonly byte[] Png = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
 		// Accepts PNG bytes (by their signature) and keeps them.
@@ -102,7 +101,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Transform transform => collider?.transform;
 	}
 
 	public static class Physics

@@ -8,9 +8,9 @@ using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum TextAnchor { MiddleLeft }
+	public enum FontStyle { Normal, Bold }
+	public enum ScaleMode { StretchToFill }
 
 	[Serializable]
 	public class GUIStyle
@@ -41,8 +41,6 @@ namespace UnityEngine
 	{
 		public string text;
 		public Texture image;
-		public GUIContent() { }
-		public GUIContent(string text) { this.text = text; }
 		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
 	}
 
@@ -176,7 +174,6 @@ namespace UnityEngine.UI
 {
 	public class Text : MonoBehaviour
 	{
-		public string text;
 	}
 
 	public class Image : MonoBehaviour
@@ -198,6 +195,5 @@ namespace UnityEngine.EventSystems
 	{
 		public static EventSystem current { get; set; }
 		public GameObject currentSelectedGameObject { get; set; }
-		public EventSystem() { current ??= this; }
 	}
 }

@@ -6,14 +6,10 @@ namespace UnityEngine
 {
 	public enum KeyCode { Tab = 9, Escape = 27 }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended }
 
 	public struct Touch
 	{
-		public Touch(TouchPhase phase, Vector2 position, Vector2 deltaPosition = default, int tapCount = 1)
-		{
-			this.phase = phase; this.position = position; this.deltaPosition = deltaPosition; this.tapCount = tapCount;
-		}
 		public TouchPhase phase { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }

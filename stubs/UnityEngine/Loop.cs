@@ -144,7 +144,7 @@ namespace UnityEngine.StandIn
 			return c;
 		}
 
-		internal static void Send(GameObject g, string name, object arg)
+		internal static void Send(GameObject g, string name)
 		{
 			bool found = false;
 			foreach (Component c in g.components.ToArray())
@@ -152,11 +152,10 @@ namespace UnityEngine.StandIn
 				if (!(c is MonoBehaviour)) continue;
 				MethodInfo m = null;
 				for (Type t = c.GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType)
-					m = t.GetMethods(Flags).FirstOrDefault(x => x.Name == name && (arg != null && x.GetParameters().Length == 1
-						&& x.GetParameters()[0].ParameterType.IsInstanceOfType(arg))) ?? t.GetMethod(name, Flags, null, Type.EmptyTypes, null);
+					m = t.GetMethod(name, Flags, null, Type.EmptyTypes, null);
 				if (m == null) continue;
 				found = true;
-				Invoke(c, m, m.GetParameters().Length == 1 ? new[] { arg } : null);
+				Invoke(c, m, null);
 			}
 			if (!found) Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
@@ -165,8 +164,7 @@ namespace UnityEngine.StandIn
 		// the copied hierarchy point at the copy's counterparts.
 		internal static T Instantiate<T>(T original, Vector3? pos, Quaternion rot) where T : Object
 		{
-			GameObject src = original as GameObject ?? (original as Component)?.go;
-			if (src is null) throw new NotSupportedException("Instantiate of " + original);
+			GameObject src = original as GameObject ?? (original as Component).go;
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = Clone(src, null, map);
 			copy._name = src._name + "(Clone)";

@@ -25,7 +25,6 @@ namespace UnityEngine
 			return an || bn ? an && bn : ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public override string ToString() => name + " (" + GetType().FullName + ")";
 
 		// Removed at the end of the frame.
 		public static void Destroy(Object obj) { if (!(obj is null) && !Scene.doomed.Contains(obj)) Scene.doomed.Add(obj); }
@@ -41,7 +40,6 @@ namespace UnityEngine
 		public int layer;
 		public Transform transform { get; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			_name = name;
@@ -51,7 +49,6 @@ namespace UnityEngine
 		}
 
 		public GameObject gameObject => this;
-		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (transform.parent is null || transform.parent.go.activeInHierarchy);
 		public void SetActive(bool value) { active = value; if (value && Scene.started) Scene.WakeTree(this); }
 
@@ -85,8 +82,7 @@ namespace UnityEngine
 			return default;
 		}
 
-		public void SendMessage(string methodName) => Scene.Send(this, methodName, null);
-		public void SendMessage(string methodName, object value) => Scene.Send(this, methodName, value);
+		public void SendMessage(string methodName) => Scene.Send(this, methodName);
 
 		// Active objects only; "A/B" finds child B of an object A.
 		public static GameObject Find(string name)
@@ -120,8 +116,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public void SendMessage(string methodName) => go.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
 	}
 
 	public class Transform : Component
@@ -191,8 +185,6 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string name) => Find(name);
-		public Transform GetChild(int index) => children[index];
-		public int childCount => children.Count;
 	}
 
 	public class Behaviour : Component
