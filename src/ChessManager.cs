@@ -332,7 +332,7 @@ public class ChessManager : MonoBehaviour
                     // Check situation
                     if (Game.MoveHistory.Last != null)
                     {
-                        switch (Game.MoveHistory.Last.EnemyStatus)
+                        switch (Game.MoveHistory.Last.Status)
                         {
                             case PlayerStatusNames.InCheck:
                                 if (Game.MoveHistory.Last.Piece.Player.Colour == PlayerColourNames.Black)
@@ -348,7 +348,7 @@ public class ChessManager : MonoBehaviour
                                 break;
                         }
 
-                        switch (Game.MoveHistory.Last.Status)
+                        switch (Game.MoveHistory.Last.EnemyStatus)
                         {
                             case PlayerStatusNames.InCheck:
                                 if (Game.MoveHistory.Last.Piece.Player.Colour == PlayerColourNames.Black)
@@ -453,7 +453,7 @@ public class ChessManager : MonoBehaviour
                 }
 
                 // Check mate situation
-                switch (move.EnemyStatus)
+                switch (move.Status)
                 {
                     case PlayerStatusNames.InCheck:
                         if (move.Piece.Player.Colour == PlayerColourNames.Black)
@@ -476,7 +476,7 @@ public class ChessManager : MonoBehaviour
                         break;
                 }
 
-                switch (move.Status)
+                switch (move.EnemyStatus)
                 {
                     case PlayerStatusNames.InCheck:
                         if (move.Piece.Player.Colour == PlayerColourNames.Black)
@@ -925,9 +925,8 @@ public class ChessManager : MonoBehaviour
     public void SetStockFishLevel()
     {
         // Search depth (stockFishLevel + 1) is the level, or half of it rounded up for the dummy
-        // engines, which also keep four lines (MultiPV) instead of one.
+        // engines.
         stockFishLevel = Math.Max(0, (Dummies ? Math.Ceiling(Game.DifficultyLevel / 2m) : Game.DifficultyLevel) - 1);
-        stockFishMultiPV = Dummies ? 4 : 1;
     }
 
     /// <summary>

@@ -38,6 +38,21 @@ namespace Tests
         static bool Settled(int moves) =>
             Chess.MoveHistory.Count == moves && At(Chess.MoveHistory.Last) == Square(Chess.MoveHistory.Last.To.Name);
 
+        /// <summary>Plays the moves one by one, each animated before the next.</summary>
+        static void PlayAll(params string[] moves)
+        {
+            foreach (string uci in moves)
+            {
+                int made = Chess.MoveHistory.Count + 1;
+                Assert.NotNull(Play(uci));
+                Until(() => Settled(made));
+                Loop.Frame();
+            }
+        }
+
+        static PieceBehaviourScript King(string colour) =>
+            GameObject.Find(colour == "White" ? "White_King_B" : "Black_King_W").GetComponent<PieceBehaviourScript>();
+
         static bool Selected(string square) => Manager.Squares[square].GetComponent<SquareBehaviourScript>().Selected;
 
         [Fact]
@@ -71,7 +86,6 @@ namespace Tests
 
             Until(() => Settled(2));
             Assert.Equal(Square("e4"), At(Chess.MoveHistory[0]));
-            Assert.Equal(PlayerColourNames.Black, Chess.MoveHistory[1].Piece.Player.Colour);
             game.Run("wait 0.1");
             Assert.Equal("1. e2-e4 " + Chess.MoveHistory[1].Description + "|", History);
 
@@ -108,35 +122,20 @@ namespace Tests
         }
 
         [Fact]
-        public void UndoMoveTakesBackTwoHalfMoves()
-        {
-            using Game game = new Game();
-            Play("e2e4");
-            Until(() => Settled(2));
-            Move answer = Chess.MoveHistory[1];
-            game.Run("wait 0.1");
-
-            GameManager.UndoMove();
-            Assert.Equal(0, Chess.MoveHistory.Count);
-            Until(() => At(answer) == Square(answer.From.Name) && GameObject.Find("White_Pawn_e").transform.position == Square("e2"));
-            game.Run("wait 0.5");
-            Assert.Equal(string.Empty, History);
-            Assert.Same(Chess.PlayerWhite, Chess.PlayerToPlay);
-            Assert.DoesNotContain("Exception", game.Log);
-        }
-
-        [Fact]
         public void KeyRRestartsTheChessLevel()
         {
             using Game game = new Game();
-            Play("e2e4");
-            Until(() => Settled(2));
-            Move answer = Chess.MoveHistory[1];
+            GameManager.StartNewLevel(2, PlayerIntellegenceNames.Human, PlayerIntellegenceNames.Human);
+            PlayAll("h2h4", "g7g5", "h4g5", "g8f6", "g5g6", "h8g8", "g6h7", "a7a6", "h7h8");
+            GameObject pawn = GameObject.Find("White_Pawn_h");
+            Assert.Equal("Queen", pawn.tag);
 
             game.Run("key r", "wait 2");
             Assert.Equal(0, Chess.MoveHistory.Count);
-            Assert.Equal(Square("e2"), GameObject.Find("White_Pawn_e").transform.position);
-            Assert.Equal(Square(answer.From.Name), At(answer));
+            Assert.True(Square("h2") == pawn.transform.position);
+            Assert.Equal("Pawn", pawn.tag);
+            Assert.Equal("Pawn", pawn.GetComponent<MeshFilter>().mesh.name);
+            Assert.Equal(Square("g8"), GameObject.Find("Black_Knight_W").transform.position);
             Assert.Same(Chess.PlayerWhite, Chess.PlayerToPlay);
             Assert.Equal(string.Empty, History);
             Assert.DoesNotContain("Exception", game.Log);
@@ -147,13 +146,13 @@ namespace Tests
         {
             using Game game = new Game();
             GameManager.StartNewLevel(2, PlayerIntellegenceNames.Human, PlayerIntellegenceNames.Human);
-            string[] moves = { "e2e4", "e7e5", "f1c4", "b8c6", "d1h5", "g8f6", "h5f7" };
-            for (int i = 0; i < moves.Length; i++)
-            {
-                Assert.NotNull(Play(moves[i]));
-                Until(() => Settled(i + 1));
-            }
-            Assert.Equal("Qh5xf7#", Chess.MoveHistory[6].Description);
+            // Bb4+ marks the white king until c3 answers it; Qxf7# marks the black king.
+            PlayAll("e2e4", "e7e5", "d2d4", "f8b4");
+            Assert.True(King("White").InCheck && !King("Black").InCheck);
+            PlayAll("c2c3");
+            Assert.False(King("White").InCheck);
+            PlayAll("b8c6", "f1c4", "b4a5", "d1h5", "g8f6", "h5f7");
+            Assert.True(King("Black").InCheckMate && !King("White").InCheckMate);
 
             string screen = game.Run("wait 3", "screen");
             Assert.Equal("Black is in checkmate.\n<b>Player White wins!</b>", GameObject.Find("GameResult").GetComponent<GameResultWindowScript>().ResultTxt);

@@ -152,6 +152,8 @@ namespace ChessEngine.Model
         static string askedFen, askedKey;
         static List<string> legal;
         static bool inCheck;
+        // The 32 pieces, kept from game to game: a new game puts each back as it started.
+        static readonly Piece[] pieces = new Piece[32];
 
         static Game() => Reset();
 
@@ -170,13 +172,11 @@ namespace ChessEngine.Model
             {
                 int k = i % 16;
                 Square s = Board.Squares[k % 8, i < 16 ? k / 8 : 7 - k / 8];
-                s.Piece = new Piece
-                {
-                    IdentifierCode = (Piece.PieceIdentifierCodes)i,
-                    Player = i < 16 ? PlayerWhite : PlayerBlack,
-                    Name = k < 8 ? (Piece.PieceNames)"KQRBNP".IndexOf("RNBQKBNR"[k]) : Piece.PieceNames.Pawn,
-                    Square = s
-                };
+                Piece p = s.Piece = pieces[i] ??= new Piece { IdentifierCode = (Piece.PieceIdentifierCodes)i, Player = i < 16 ? PlayerWhite : PlayerBlack };
+                p.Name = k < 8 ? (Piece.PieceNames)"KQRBNP".IndexOf("RNBQKBNR"[k]) : Piece.PieceNames.Pawn;
+                p.IsInPlay = true;
+                p.HasBeenPromoted = false;
+                p.Square = s;
             }
             foreach (Player p in new[] { PlayerWhite, PlayerBlack })
             {
