@@ -25,8 +25,13 @@ namespace Tests
             // Alice searches first, so she waits on the port, is the first participant and moves first.
             alice.Send("press Sign in", "wait 0.5", "screen");
             Assert.True(alice.WaitFor("Searching for an opponent", deadline), alice.Output);
-            bob.Send("press Sign in", "wait 3", "screen");
+            // Alice runs no frames until Bob has read the lobby, so her name message does not replace it yet.
+            bob.Send("press Sign in", "wait 1");
+            bob.Send(OpenLobby);
+            bob.Send("screen");
+            Assert.True(bob.WaitFor("== Online Game ==\n  Alice Bob\n", deadline), bob.Output);
             alice.Send("wait 3", "screen");
+            bob.Send("wait 3", "screen");
             foreach (Copy copy in new[] { alice, bob })
             {
                 Assert.True(copy.WaitFor("(Avatar)\n  Alice", deadline), copy.Output);
@@ -41,13 +46,26 @@ namespace Tests
             Assert.True(alice.WaitFor(" B: d6   W: c6 ", deadline), alice.Output);
             Assert.True(bob.WaitFor(" B: d6   W: c6 ", deadline), bob.Output);
 
-            // Bob leaves; Alice's computer takes over Bob's side and answers her next move.
-            bob.Send(OpenLobby);
+            // Bob leaves from the open lobby; Alice's computer takes over Bob's side and answers her next move.
             bob.Send("press Leave the game", "wait 1", "screen");
             Assert.True(bob.WaitFor("You have canceled the game", deadline), bob.Output);
             alice.Send("wait 1", "click b6", "wait 2", "screen");
             Assert.True(alice.WaitFor(" B: b6   W: ", deadline), alice.Output);
             Assert.DoesNotContain("Exception", alice.Output + bob.Output);
+
+            // A new room; Bob's program is then killed with no leave, and Alice's computer takes over again.
+            alice.Clear();
+            bob.Clear();
+            alice.Send(OpenLobby);
+            alice.Send("press Start an Online Game", "wait 0.5", "screen");
+            Assert.True(alice.WaitFor("Searching for an opponent", deadline), alice.Output);
+            bob.Send("press Start an Online Game", "wait 3", "screen");
+            alice.Send("wait 3");
+            Assert.True(bob.WaitFor("(Avatar)\n  Alice", deadline), bob.Output);
+            bob.Kill();
+            alice.Send("wait 1", "click d6", "wait 2", "screen");
+            Assert.True(alice.WaitFor(" B: d6   W: ", deadline), alice.Output);
+            Assert.DoesNotContain("Exception", alice.Output);
         }
 
         [Fact]
@@ -93,6 +111,14 @@ namespace Tests
             }
 
             public string Output { get { lock (output) return output.ToString(); } }
+
+            public void Clear() { lock (output) output.Clear(); }
+
+            public void Kill()
+            {
+                process.Kill(true);
+                process.WaitForExit();
+            }
 
             public void Send(params string[] commands)
             {

@@ -97,8 +97,9 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 
 	/// <summary>
 	/// The first copy listens on the port ("p1"), the second connects ("p2"); the listener greets
-	/// with one byte 1. Then each message is a frame: int32 length (little-endian), one byte
-	/// isReliable, the data. Closing the connection is leaving the room.
+	/// with one byte 1, then each side sends its player name (a length-prefixed UTF-8 string). Then
+	/// each message is a frame: int32 length (little-endian), one byte isReliable, the data. A
+	/// length of -1 is leaving the room; a connection closed without it is a dropped peer.
 	/// </summary>
 	public class RealTimeRoom
 	{
@@ -157,6 +158,9 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 				room++;
 				wasMatching = matching;
 				matching = false;
+				if (peer != null)
+					try { new BinaryWriter(peer.GetStream()).Write(-1); }
+					catch (Exception) { }
 				peer?.Close();
 				peer = null;
 				participants = new List<Participant>();
@@ -180,6 +184,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 			TcpListener server = null;
 			TcpClient c = null;
 			bool host = false;
+			string otherName = null;
 			double ms;
 			while (c == null && id == room && (ms = (DateTime.UtcNow - start).TotalMilliseconds) < WaitMs)
 			{
@@ -199,6 +204,8 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 						c.GetStream().WriteByte(1);
 						host = true;
 					}
+					if (c != null)
+						otherName = Swap(c, name);
 				}
 				catch (Exception) { c?.Close(); c = null; }
 				if (c == null)
@@ -207,7 +214,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 			server?.Stop();
 
 			var mine = new Participant { ParticipantId = host ? "p1" : "p2", DisplayName = name, Player = new PlayGamesUser { userName = name } };
-			var other = new Participant { ParticipantId = host ? "p2" : "p1", DisplayName = "Opponent" };
+			var other = new Participant { ParticipantId = host ? "p2" : "p1", DisplayName = otherName };
 			lock (gate)
 			{
 				if (id != room || c == null)
@@ -224,15 +231,20 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 				peer = c;
 				self = mine;
 				participants = host ? new List<Participant> { mine, other } : new List<Participant> { other, mine };
+				Post(id, () => l.OnPeersConnected(new[] { other.ParticipantId }));
 				Post(id, () => l.OnRoomConnected(true));
 			}
 
+			bool left = false;
 			try
 			{
 				var r = new BinaryReader(c.GetStream());
 				while (true)
 				{
 					int n = r.ReadInt32();
+					left = n < 0;
+					if (left)
+						break;
 					bool reliable = r.ReadBoolean();
 					byte[] data = r.ReadBytes(n);
 					if (data.Length < n)
@@ -247,8 +259,21 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 					return;
 				peer.Close();
 				peer = null;
-				Post(id, () => l.OnParticipantLeft(other));
+				if (left)
+					Post(id, () => l.OnParticipantLeft(other));
+				else
+					Post(id, () => l.OnPeersDisconnected(new[] { other.ParticipantId }));
 			}
+		}
+
+		// Sends our name and reads the other copy's, which must come within a second.
+		static string Swap(TcpClient c, string name)
+		{
+			c.ReceiveTimeout = 1000;
+			new BinaryWriter(c.GetStream()).Write(name);
+			string other = new BinaryReader(c.GetStream()).ReadString();
+			c.ReceiveTimeout = 0;
+			return other;
 		}
 
 		static TcpClient Join(IPEndPoint ep)
