@@ -34,8 +34,8 @@ namespace Tests
             bob.Send("wait 3", "screen");
             foreach (Copy copy in new[] { alice, bob })
             {
-                Assert.True(copy.WaitFor("(Avatar)\n  Alice", deadline), copy.Output);
-                Assert.True(copy.WaitFor("(Avatar)\n  Bob", deadline), copy.Output);
+                Assert.True(copy.WaitFor("== Black ==\n  (Avatar)\n  Alice", deadline), copy.Output);
+                Assert.True(copy.WaitFor("== White ==\n  (Avatar)\n  Bob", deadline), copy.Output);
             }
 
             alice.Send("click d6", "wait 1", "screen");
