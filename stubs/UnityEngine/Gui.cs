@@ -77,8 +77,8 @@ namespace UnityEngine
 		internal static void Begin(string p)
 		{
 			wins = new List<Win>(); cur = null; press = p; pressed = false; skip = 0;
-			Match m = p == null ? null : Regex.Match(p, "^(.*)#([0-9]+)$");
-			if (m != null && m.Success) { press = m.Groups[1].Value; skip = int.Parse(m.Groups[2].Value) - 1; }
+			Match m = Regex.Match(p ?? "", "^(.*)#([0-9]+)$");
+			if (m.Success) { press = m.Groups[1].Value; skip = int.Parse(m.Groups[2].Value) - 1; }
 		}
 		internal static bool End() { last = wins; press = null; return pressed; }
 
