@@ -959,8 +959,7 @@ public class ChessManager : MonoBehaviour
         if (reset)
         {
             // Undoes visual leftovers of the last game: hidden captures, check marks, selection,
-            // capture shrink and promoted meshes. A pawn's tag is reset only when it read Queen,
-            // so other promoted tags stay as they are.
+            // capture shrink and promoted meshes and tags.
             foreach (PiecesBehaviourScript columnPieces in base.GetComponentsInChildren<PiecesBehaviourScript>())
             {
                 foreach (PieceBehaviourScript currentPiece in columnPieces.GetComponentsInChildren<PieceBehaviourScript>())
@@ -977,9 +976,7 @@ public class ChessManager : MonoBehaviour
                         {
                             currentPiece.GetComponent<MeshFilter>().mesh = this.meshPawn;
                             currentPiece.GetComponent<MeshCollider>().sharedMesh = this.meshPawn;
-
-                            if (currentPiece.tag.Contains("Queen"))
-                                currentPiece.tag = "Pawn";
+                            currentPiece.tag = "Pawn";
                         }
                     }
                 }

@@ -482,17 +482,16 @@ public class GameManager : MonoBehaviour
         blackTimer = 0;
         doTimer = false;
         timer = 0;
+        threeMoveRepetition = 0;
 
-        // The whole history text and both clocks are rebuilt from Game.MoveHistory on every board
-        // change. They are rebuilt rather than added to, so an undo that shortens the history
-        // comes out right as well.
+        // The whole history text, both clocks and the repetition count are rebuilt from
+        // Game.MoveHistory on every board change. They are rebuilt rather than added to, so an
+        // undo that shortens the history comes out right as well.
         if (Game.MoveHistory.Count > 0)
         {
             for (int i = 0; i < Game.MoveHistory.Count; i++)
             {
-                // threeMoveRepetition is never reset inside this handler. Each board change
-                // recounts every flagged move and adds it again, so the count grows faster than
-                // the number of flagged moves.
+                // threeMoveRepetition counts the flagged moves of the history.
                 if (Game.MoveHistory[i].IsThreeMoveRepetition)
                     threeMoveRepetition++;
                 if (Game.MoveHistory[i].IsFiftyMoveDraw)

@@ -951,6 +951,7 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
 		
 
              listemoves.Clear();
+             indexmov = 0;
 		     moveHistory.movesHistory=string.Empty;
 
              whiteTimer = 0;
@@ -1029,6 +1030,7 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
 		
 
              listemoves.Clear();
+             indexmov = 0;
 		     moveHistory.movesHistory=string.Empty;
 
              whiteTimer = 0;

@@ -552,6 +552,7 @@ public class MenuManagerScript : MonoBehaviour {
           // screen width over reference width.
           if (touch.position.x <= 100 * (Screen.width/aspect.x)) {
             initialPosition = touch.position;
+            deltaPosition = Vector2.zero;
             isMenuInScroll = true;
           }
         }
@@ -560,8 +561,9 @@ public class MenuManagerScript : MonoBehaviour {
           
           //deplacer le menu en swippant
           if (touch.phase == TouchPhase.Moved) {
-            // Delta since touch-down, scaled by the same pixel factor as the start zone.
-            deltaPosition = (touch.position - initialPosition)*(Screen.width/aspect.x);
+            // Delta since touch-down, turned from pixels into reference units by the start zone's
+            // factor.
+            deltaPosition = (touch.position - initialPosition)/(Screen.width/aspect.x);
 
             //deplace vers la droite
             if(deltaPosition.x >= 0){

@@ -142,6 +142,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ARepetitionDrawsOnlyAfterMoreThanThreeFlaggedMoves()
+        {
+            using Game game = new Game();
+            GameManager.StartNewLevel(2, PlayerIntellegenceNames.Human, PlayerIntellegenceNames.Human);
+            // The start stands a third time after Ng8: one flagged move, and play goes on.
+            PlayAll("g1f3", "g8f6", "f3g1", "f6g8", "g1f3", "g8f6", "f3g1", "f6g8", "e2e4", "e7e5", "d2d4");
+            Assert.DoesNotContain("== Game Result ==", game.Run("wait 2", "screen"));
+            // Ng1 brings back the position after d4 a third time, then Nf6: the second and third flagged moves.
+            PlayAll("g8f6", "g1f3", "f6g8", "f3g1", "g8f6", "g1f3", "f6g8", "f3g1", "g8f6");
+            Assert.DoesNotContain("== Game Result ==", game.Run("wait 2", "screen"));
+            PlayAll("g1f3");
+            Assert.Contains("Draw by threefold repetition. No Players win!", game.Run("wait 3", "screen"));
+        }
+
+        [Fact]
         public void ACheckmateGivesTheResultText()
         {
             using Game game = new Game();
