@@ -49,8 +49,8 @@ public class CameraBehaviourScript : MonoBehaviour {
 		float[] iWidth = new float[]  {1063.0f, 1063.0f, 1063.0f, 1063.0f, 1063.0f };
 		float[] iHeight = new float[] {850.4f,  797.25f,708.6667f,  664.375f,597.9375f };
 		float[] aspect = new float[5];
-		float actualAspect = (float)Screen.width/(float)Screen.height;
-		int imin = 0, aImin = 0;
+		float actualAspect = (float)Screen.width/Screen.height;
+		int aImin = 0;
 		aspect[0] = iWidth[0] / iHeight[0];
 		for(int i=1;i<5;i++) {
 			aspect[i] = iWidth[i] / iHeight[i];
@@ -384,9 +384,9 @@ public class CameraBehaviourScript : MonoBehaviour {
 				{
 					// Drags that start near the left or right edges are ignored; margins are 100
 					// and 50 reference pixels scaled to the screen width.
-					if(Input.GetTouch(0).position.x > 100.0f*((float)Screen.width/aspect.x))
+					if(Input.GetTouch(0).position.x > 100.0f*(Screen.width/aspect.x))
 					{
-						if(Input.GetTouch(0).position.x < (Screen.width - 50.0f*((float)Screen.width/aspect.x)))
+						if(Input.GetTouch(0).position.x < (Screen.width - 50.0f*(Screen.width/aspect.x)))
 						{
 							// Skips panning while a GUI control holds the input.
 							if(GUIUtility.hotControl == 0)

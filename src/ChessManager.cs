@@ -248,10 +248,8 @@ public class ChessManager : MonoBehaviour
                     {
                         if (piece.Value.GetComponent<PieceBehaviourScript>().Selected)
                         {
-                            var tuple = pieces.First(i => i.Key == piece.Key);
-                            tuple.Value.GetComponent<PieceBehaviourScript>().Selected = false;
-                            var tuple1 = pieces.First(i => i.Key == piece.Key);
-                            tuple1.Value.GetComponent<PieceBehaviourScript>().HidePossibleMoves();
+                            piece.Value.GetComponent<PieceBehaviourScript>().Selected = false;
+                            piece.Value.GetComponent<PieceBehaviourScript>().HidePossibleMoves();
                         }
                     }
 
@@ -401,7 +399,7 @@ public class ChessManager : MonoBehaviour
                 // not be overwritten.
                 if (!roque && count < Game.MoveHistory.Count)
                 {
-                    Debug.Log(String.Format("Move: " + move.Piece.Name.ToString() + " " + move.Description));
+                    Debug.Log("Move: " + move.Piece.Name.ToString() + " " + move.Description);
                     aSquare = Squares[move.To.Name];
                     aPiece = Pieces[move.Piece.IdentifierCode];
 
@@ -646,7 +644,7 @@ public class ChessManager : MonoBehaviour
                                 decimal thinkingTime = Game.DifficultyLevel * 2 * 60 * 1000 * Game.DifficultyLevel / 16;
                                 // dummy engines don't get the full time
                                 if (Dummies)
-                                    thinkingTime = thinkingTime * Math.Ceiling((decimal)Game.DifficultyLevel * (decimal).0125) / 40;
+                                    thinkingTime = thinkingTime * Math.Ceiling(Game.DifficultyLevel * .0125m) / 40;
 
                                 // Spread over ClockMaxMoves (120 from the level-based StartGame).
                                 // Level 4 gives 240000/120 = 2000 ms per move, or 50 ms with

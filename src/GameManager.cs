@@ -504,9 +504,9 @@ public class GameManager : MonoBehaviour
                 else
                     history = history.Insert(history.IndexOf('|'), " " + Game.MoveHistory[i].Description);
                 if (Game.MoveHistory[i].Piece.Player.Colour == PlayerColourNames.White)
-                    whiteTimer = whiteTimer + (int)Game.MoveHistory[i].TimeStamp.TotalSeconds - whiteTimer;
+                    whiteTimer = (int)Game.MoveHistory[i].TimeStamp.TotalSeconds;
                 else
-                    blackTimer = blackTimer + (int)Game.MoveHistory[i].TimeStamp.TotalSeconds - blackTimer;
+                    blackTimer = (int)Game.MoveHistory[i].TimeStamp.TotalSeconds;
             }
             doTimer = true;
         }

@@ -659,8 +659,8 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
                     // 4, which is e5.
                     if (data.Length < 3)
                         break;
-                    int i = (int)data[1];
-                    int j = (int)data[2];
+                    int i = data[1];
+                    int j = data[2];
                     if (i < 0 || i >= size || j < 0 || j >= size)
                         break;
                     Humani = i;

@@ -311,8 +311,6 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
 				      int i;
                       int j;
 
-                      int size = 8;
-
                       // Engine positions use a row stride of size+1 (9), so both axes are shifted
                       // down by one. For example, position 40 gives i = 40/9-1 = 3 and j = 40%9-1
                       // = 3, which is square (3,3).
@@ -713,9 +711,6 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
 	 /// </summary>
 	 public void change_mat ()
       {
-      	string str;
-      	string stc;
-      	string stl;
       	int v = 0;
 
 		String chaine= string.Empty;

@@ -187,18 +187,14 @@ public class MenuWindowScript : MonoBehaviour {
             // Semi aligment (one axis)
 			case Aligments.left:
 				position.x = 0;
-				position.y = position.y;
 				break;
 			case Aligments.right:
 				position.x = aspect.x - size.x;
-				position.y = position.y;
 				break;
 			case Aligments.up:
-				position.x = position.x;
 				position.y = 0;
 				break;
 			case Aligments.down:
-				position.x = position.x;
 				position.y = aspect.y - size.y;
 				break;
 			case Aligments.center_y:

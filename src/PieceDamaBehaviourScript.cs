@@ -35,9 +35,6 @@ public class PieceDamaBehaviourScript : MonoBehaviour {
 			if (gameReversi.timetostart){
 				gameReversi.timetobegin = gameReversi.timetobegin + 0.15f;
 			}
-			else {
-				gameReversi.timetobegin =  gameReversi.timetobegin;
-			}
 			
 			cparti = false;
 		}

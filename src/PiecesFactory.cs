@@ -95,8 +95,7 @@ public class PiecesFactory : MonoBehaviour {
 	public int pieceidx(int x , int y){
 			// Row-major key for an 8x8 grid: (2,3) gives 19. It stays unique only while both
 			// coordinates are in 0..7.
-			int idx = x * 8 + y;
-			return idx;
+			return x * 8 + y;
 	}
 	/// <summary>
 	/// Rows 0..7 run from z = 7 down to z = -7 in steps of 2, so squares are 2 units wide;
