@@ -770,7 +770,7 @@ public class ChessManager : MonoBehaviour
     /// </summary>
     public int UndoMove()
     {
-        int pieceCaptureddIdentifier = -1;
+        int pieceCapturedIdentifier = -1;
 
         if (count >= 1 && !eofg)
         {
@@ -779,7 +779,7 @@ public class ChessManager : MonoBehaviour
             // After Game.UndoMove, the undone move is the last entry of the redo list.
             if (Game.MoveRedoList.Last.PieceCaptured != null)
             {
-                pieceCaptureddIdentifier = (int)Game.MoveRedoList.Last.PieceCaptured.IdentifierCode;
+                pieceCapturedIdentifier = (int)Game.MoveRedoList.Last.PieceCaptured.IdentifierCode;
             }
 
             undoMoves.Add(Game.MoveRedoList.Last);
@@ -792,7 +792,7 @@ public class ChessManager : MonoBehaviour
             count--;
         }
 
-        return pieceCaptureddIdentifier;
+        return pieceCapturedIdentifier;
     }
 
     public Dictionary<string, GameObject> Squares

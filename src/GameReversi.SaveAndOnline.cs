@@ -165,9 +165,9 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
         {
             doc.Save(fileName);
         }
-        catch (Exception e2)
+        catch (Exception e)
         {
-            Debug.Log(e2);
+            Debug.Log(e);
         }
     }
 
@@ -334,10 +334,10 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
         this.Interstitial = new InterstitialAd(adUnitId);
 
         // Create an empty ad request.
-        AdRequest request1 = new AdRequest.Builder().Build();
+        AdRequest request = new AdRequest.Builder().Build();
 
         // Load the interstitial with the request.
-        Interstitial.LoadAd(request1);
+        Interstitial.LoadAd(request);
     }
 
     /// <summary>

@@ -96,7 +96,7 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener {
 	/// movable positions. Hint jumping is switched off for the replay and restored only if it was
 	/// on before.
 	/// </summary>
-	private void autosave() {
+	private void ReplayAutosave() {
 		int k = 0;
 		bool temphint = false;
 		if (options.isJumpSelected) {

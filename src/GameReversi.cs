@@ -229,7 +229,7 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
 		}
 
 		// 100 marks an unused HumanValues entry, since it lies outside the 0–7 board range.
-		for (int a = 0; a<1000 ; a++)
+		for (int a = 0; a<HumanValues.Length ; a++)
         {
          HumanValues[a] = 100; 
         }
@@ -247,7 +247,7 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
 		if (listemoves.Count != 0)
 		   if (!endofg)
 		   {
-		    autosave();
+		    ReplayAutosave();
 		   }
 		   else
 		   { 
@@ -715,9 +715,9 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
 
 		String chaine= string.Empty;
 
-      	for (int p = 0; p < 8 ; p++)
+      	for (int p = 0; p < size ; p++)
       	{
-      	 for (int c = 0; c < 8 ; c++)
+      	 for (int c = 0; c < size ; c++)
       	 {
 		  v = Board.Position(p,c);
 	      switch (ReversiGame.board.array[v])
@@ -939,7 +939,7 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
 		     humanW = false;
 		     }
 
-		     for (int a = 0; a<1000 ; a++)
+		     for (int a = 0; a<HumanValues.Length ; a++)
              {
                 	HumanValues[a] = 100; 
               }
@@ -1018,7 +1018,7 @@ public partial class GameReversi : MonoBehaviour, RealTimeMultiplayerListener
 		     humanW = false;
 		     }
 
-		     for (int a = 0; a<1000 ; a++)
+		     for (int a = 0; a<HumanValues.Length ; a++)
              {
                 	HumanValues[a] = 100; 
               }
@@ -1088,9 +1088,9 @@ public void networkreversi (int level)
 /// </summary>
 void allnormal (State turn)
       {
-      	for (int p = 0; p < 8 ; p++)
+      	for (int p = 0; p < size ; p++)
       	{
-      	 for (int c = 0; c < 8 ; c++)
+      	 for (int c = 0; c < size ; c++)
       	    change_material (p, c, turn ,false);
       	}
       }
