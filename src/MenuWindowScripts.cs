@@ -37,8 +37,8 @@ public class CustomChessWindowScript : MenuWindowScript {
 	protected override void Start() {
 		base.Start();
 		currentSize = size;
-		// Starts just below the visible area, at aspect.y, horizontally centred; the base class
-		// presumably slides it.
+		// Starts just below the visible area, at aspect.y, horizontally centred; OpenCustomChess
+		// moves its position up and the base class's Update slides it there.
 		position = new Vector2((aspect.x - size.x) * 0.5f, aspect.y);
 		currentPosition = position;
 	}
@@ -49,8 +49,7 @@ public class CustomChessWindowScript : MenuWindowScript {
 
 	protected override void WindowFunction(int windowID) {
 		GUI.Box(new Rect(size.x - 33.0f, 3.0f, 30.0f, 20.0f), string.Empty); 
-		// Show* calls appear to toggle, so pressing X calls the same method that opened the
-		// window.
+		// ShowCustomChess toggles the panel, so pressing X calls the same method that opened it.
 		if (GUI.Button(new Rect(size.x - 33.0f, 3.0f, 30.0f, 20.0f), ". X ..")) {
 			Manager.ShowCustomChess();
 			Audio.Play();
