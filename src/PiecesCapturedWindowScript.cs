@@ -40,7 +40,7 @@ public class PiecesCapturedWindowScript : MenuWindowScript {
         currentPosition = position;        
          // Requires a GameObject named "Chess" carrying GameReversi, or the later count labels
          // fail.
-         gameReversi = (GameReversi)GameObject.Find("Chess").GetComponent<GameReversi>();
+         gameReversi = GameObject.Find("Chess").GetComponent<GameReversi>();
     }
 	
 	// Update is called once per frame
@@ -94,7 +94,7 @@ public class PiecesCapturedWindowScript : MenuWindowScript {
 					List<byte> data = new List<byte>();
 					// A leading 0 byte tags the message as an avatar PNG for the receiver; the
 					// true argument selects reliable delivery.
-					data.Add((byte)0);
+					data.Add(0);
 					data.AddRange(avatarIcon.EncodeToPNG());
 					GooglePlayGames.PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, data.ToArray());
 				}
